@@ -97,7 +97,11 @@ namespace gc
             // One extra wave is allocated because column 0 holds x.
             pGraph.nwaves = nt + 1;
             pGraph.npts = npts;
-            pGraph.MakeWaves();
+            if (pGraph.MakeWaves() < 0)
+            {
+                sr.Close();
+                return 0;
+            }
 
             char[] ch = new char[1];
             ch[0]=' ';
@@ -123,6 +127,33 @@ namespace gc
             return npts;
         }
 
+        /// <summary>
+        /// Reads 8-byte doubles row by row, each row x followed by nt traces, as CountTraceNumberB
+        /// expects. A last, partial row is left out. Returns npts, or 0 when no full row is there
+        /// or nt is 0.
+        /// </summary>
+        public int ReadBinaryDataFile(String strFileName, int nt)
+        {
+            using (BinaryReader br = new BinaryReader(new FileStream(strFileName, FileMode.Open, FileAccess.Read)))
+            {
+                int npts = (int)(br.BaseStream.Length / 8 / (nt + 1));
+                if (npts == 0) return 0;
+
+                pGraph.ntraces = nt;
+                pGraph.nwaves = nt + 1;
+                pGraph.npts = npts;
+                if (pGraph.MakeWaves() < 0) return 0;
+
+                for (int ndata = 0; ndata < npts; ndata++)
+                {
+                    for (int nwave = 0; nwave <= nt; nwave++)
+                    {
+                        pGraph.W[nwave].A[ndata] = br.ReadDouble();
+                    }
+                }
+                return npts;
+            }
+        }
 
         /// <summary>
         /// The file is read as 8-byte doubles, one row being x followed by the traces. Only periods

@@ -51,6 +51,7 @@ namespace gc
             this.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.BackColor = SystemColors.Control;
             this.Dock = DockStyle.Fill;
+            this.ResizeRedraw = true;
             this.Name = "GraphView";
             this.TabIndex = 1;
             this.MouseDown += new MouseEventHandler(this.GraphView_MouseDown);
@@ -140,6 +141,63 @@ namespace gc
                 ControlPaint.DrawReversibleFrame(theRectangle, c, FrameStyle.Dashed);
 
 
+            }
+        }
+
+        /// <summary>
+        /// Maps the range that pGraph shows onto a plot rectangle inside the client area, with a
+        /// margin for the tick labels, then draws the frame, the ticks and the traces.
+        /// </summary>
+        private void GraphView_Paint(object sender, PaintEventArgs e)
+        {
+            if (pGraph == null) return;
+            Graphics g = e.Graphics;
+
+            rXMin = pGraph.XMin;
+            rXMax = pGraph.XMax;
+            rYMin = pGraph.YMin;
+            rYMax = pGraph.YMax;
+            // A range of zero width, such as a constant trace, is widened around its value.
+            if (rXMax == rXMin) { rXMin -= 0.5; rXMax += 0.5; }
+            if (rYMax == rYMin) { rYMin -= 0.5; rYMax += 0.5; }
+
+            Rectangle rc = ClientRectangle;
+            Rectangle plot = new Rectangle(rc.Left + 70, rc.Top + 15, rc.Width - 90, rc.Height - 45);
+            cXOffset = plot.Left;
+            cYOffset = plot.Bottom;
+            cXScaleFactor = plot.Width / (rXMax - rXMin);
+            cYScaleFactor = plot.Height / (rYMax - rYMin);
+
+            g.DrawRectangle(Pens.Black, plot);
+            DrawTicks(g, plot, rXMin, rXMax, true);
+            DrawTicks(g, plot, rYMin, rYMax, false);
+            DrawTrace(g);
+        }
+
+        /// <summary>
+        /// Draws a tick with its value at every multiple of AutoRange's step within the range,
+        /// below the plot for x and left of it for y.
+        /// </summary>
+        private void DrawTicks(Graphics g, Rectangle plot, double min, double max, bool xAxis)
+        {
+            double lo = Math.Min(min, max), hi = Math.Max(min, max);
+            double step = AutoRange(lo, hi);
+            for (double n = Math.Ceiling(lo / step); n * step <= hi + step * 1e-9; n++)
+            {
+                string s = (n * step).ToString("G6");
+                SizeF size = g.MeasureString(s, Font);
+                if (xAxis)
+                {
+                    int ix = cXScale(n * step);
+                    g.DrawLine(Pens.Black, ix, plot.Bottom, ix, plot.Bottom + 5);
+                    g.DrawString(s, Font, Brushes.Black, ix - size.Width / 2, plot.Bottom + 6);
+                }
+                else
+                {
+                    int iy = cYScale(n * step);
+                    g.DrawLine(Pens.Black, plot.Left - 5, iy, plot.Left, iy);
+                    g.DrawString(s, Font, Brushes.Black, plot.Left - 6 - size.Width, iy - size.Height / 2);
+                }
             }
         }
 

@@ -219,16 +219,17 @@ namespace gc
 
             ResultOK = true;
 
-            // The dialog is hidden rather than closed, which ends ShowDialog while the caller can
-            // still read ResultOK.
-            this.Hide();
+            // Setting DialogResult hides the dialog without disposing it, which ends ShowDialog
+            // while the caller can still read ResultOK. Hide alone leaves the owner disabled under
+            // Mono.
+            this.DialogResult = DialogResult.OK;
 
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)
         {
             ResultOK = false;
-            this.Hide();
+            this.DialogResult = DialogResult.Cancel;
         }
 
         protected override void Dispose(bool disposing)

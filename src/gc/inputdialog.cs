@@ -114,7 +114,7 @@ void InitializeComponent()
 			 ResultOK = true;
 			Decimal value= numericUpDown1.Value;
 			n = (int)value;
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 		/// <summary>
 		/// Cancel leaves n as it was, so callers must check ResultOK before using it.
@@ -122,7 +122,7 @@ void InitializeComponent()
 		private void buttonCancel_Click(object sender, EventArgs e)
 		{
 			ResultOK = false;
-			Hide();
+			DialogResult = DialogResult.Cancel;
 		}
 		/// <summary>
 		/// The controls are released first, and the base form is disposed even if that throws.

@@ -137,11 +137,10 @@ namespace gc
             using (BinaryReader br = new BinaryReader(new FileStream(strFileName, FileMode.Open, FileAccess.Read)))
             {
                 int npts = (int)(br.BaseStream.Length / 8 / (nt + 1));
-                if (npts == 0) return 0;
-
                 pGraph.ntraces = nt;
                 pGraph.nwaves = nt + 1;
                 pGraph.npts = npts;
+                // MakeWaves refuses a file with no full row (npts 0) and a trace count of 0.
                 if (pGraph.MakeWaves() < 0) return 0;
 
                 for (int ndata = 0; ndata < npts; ndata++)

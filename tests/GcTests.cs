@@ -1,8 +1,10 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -155,6 +157,30 @@ public class GcTests : IDisposable
     public void OpenFile_ReturnsZeroForAOneColumnTextFile()
     {
         Assert.Equal(0, new GraphDoc().OpenFile(Txt("one.txt", "1\n2\n3\n"), 0));
+    }
+
+    [Fact]
+    public void OpenFile_ReadsTextAsWrittenInAnyCulture()
+    {
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            // A byte order mark, tabs, decimal points and a row with one value too many.
+            string path = Path.Combine(dir, "tabs.txt");
+            File.WriteAllText(path, "0\t0.5 1\n1\t1.5\t2\t9\n", new UTF8Encoding(true));
+            GraphDoc doc = new GraphDoc();
+            Assert.Equal(2, doc.OpenFile(path, 0));
+            Assert.Equal(new[] { 0.0, 1.0 }, doc.pGraph.W[0].A);
+            Assert.Equal(new[] { 0.5, 1.5 }, doc.pGraph.W[1].A);
+            Assert.Equal(new[] { 1.0, 2.0 }, doc.pGraph.W[2].A);
+            // A value that is not a number, such as a row of column names, fails the read.
+            Assert.Equal(0, new GraphDoc().OpenFile(Txt("names.txt", "x y\n0 1\n"), 0));
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -72,7 +73,8 @@ namespace gc
 
         /// <summary>
         /// Makes two passes over the file. The first counts lines, which sets npts. The second
-        /// parses each line into one value per wave.
+        /// parses each line into one value per wave, with a decimal point whatever the culture,
+        /// and values past the last wave are left out. Returns 0 when a value is not a number.
         /// </summary>
         public int ReadTextDataFile(String strFileName, int nt)
         {
@@ -90,9 +92,14 @@ namespace gc
                 if (npts == 0) return 0;
             }
             else
+            {
+                sr.Close();
                 return 0;
+            }
 
-            sr.BaseStream.Position = 0;
+            // A new reader starts the second pass, so that a byte order mark is skipped again.
+            sr.Close();
+            sr = new StreamReader(strFileName);
             pGraph.ntraces = nt;
             // One extra wave is allocated because column 0 holds x.
             pGraph.nwaves = nt + 1;
@@ -103,20 +110,23 @@ namespace gc
                 return 0;
             }
 
-            char[] ch = new char[1];
-            ch[0]=' ';
             for (int ndata = 0; ndata < pGraph.npts; ndata++)
             {
-                // Splitting on single spaces leaves empty pieces where spaces repeat. Those are
-                // skipped, so nwave counts only real values.
-                string[] words = sr.ReadLine().Split(ch);
+                // Splitting on each white-space character, as CountTraceNumberT counts, leaves empty
+                // pieces where they repeat. Those are skipped, so nwave counts only real values.
+                string[] words = sr.ReadLine().Split((char[])null);
                 int nwave = 0;
-                for (int n = 0; n < words.Length; ++n)
+                for (int n = 0; n < words.Length && nwave < pGraph.nwaves; ++n)
                 {
                     string sx = words[n];
                     if (sx.Length > 0)
                     {
-                        pGraph.W[nwave].A[ndata] = System.Convert.ToDouble(sx);
+                        if (!double.TryParse(sx, NumberStyles.Float | NumberStyles.AllowThousands,
+                                CultureInfo.InvariantCulture, out pGraph.W[nwave].A[ndata]))
+                        {
+                            sr.Close();
+                            return 0;
+                        }
                         nwave++;
                     }
                 }
@@ -234,12 +244,12 @@ namespace gc
 
         /// <summary>
         /// Counts whitespace-separated tokens on the first line, minus one for the x column. For
-        /// example, "0.1 2 3" gives 2 traces, and a blank line gives 0.
+        /// example, "0.1 2 3" gives 2 traces, and a blank line or an empty file gives 0.
         /// </summary>
         public int CountTraceNumberT(string filename)
         {
             StreamReader sr = new StreamReader(filename);
-            string firstline = sr.ReadLine();
+            string firstline = sr.ReadLine() ?? "";
             sr.Close();
             int n = 0;
             bool space = true;

@@ -184,6 +184,44 @@ public class GcTests : IDisposable
     }
 
     [Fact]
+    public void Mode_ShowsTheListedTracesAndDropsBadItems()
+    {
+        using (Form1 form = new Form1(Dat("a.dat"), 0))
+        {
+            CGraph g = ViewOf(form).pGraph;
+            Exception error = null;
+            EventHandler idle = (s, e) =>
+            {
+                ModeDialog md = Application.OpenForms.OfType<ModeDialog>().FirstOrDefault();
+                if (md == null) return;
+                // An exception left to the dialog's message loop would stop the test there.
+                try
+                {
+                    md.Controls.OfType<TextBox>().Single().Text = "2, x, -1, 3-";
+                    md.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                    md.Close();
+                }
+            };
+            Application.Idle += idle;
+            try
+            {
+                ToolStripMenuItem menu = (ToolStripMenuItem)form.MainMenuStrip.Items[1];
+                menu.DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "Mode...").PerformClick();
+            }
+            finally
+            {
+                Application.Idle -= idle;
+            }
+            Assert.Null(error);
+            Assert.Equal(new[] { false, false, true, false }, g.W.Select(w => w.visible));
+        }
+    }
+
+    [Fact]
     public void Paint_DrawsTracesWhereTheScalesPutTheirSamples()
     {
         using (Form1 form = new Form1(Dat("a.dat"), 0))

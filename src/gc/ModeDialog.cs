@@ -173,8 +173,8 @@ namespace gc
             int n = pg.nwaves;
 
             // The text takes comma-separated items, each a single index or a "low-high" range. For
-            // example, "1,3-5" shows waves 1, 3, 4 and 5. int.Parse throws on text that is not a
-            // number.
+            // example, "1,3-5" shows waves 1, 3, 4 and 5. An item that is not a number or a range of
+            // two numbers, such as "x", "-1" or "3-", is dropped.
             ss = this.textBox1.Text.Split(c);
 
 
@@ -194,19 +194,17 @@ namespace gc
                     int nw = waves.Length;
                     if (nw == 1)
                     {
-                        nwmin = int.Parse(waves[0].Trim());
-                        if (nwmin >= 0 && nwmin < n)
+                        if (int.TryParse(waves[0].Trim(), out nwmin) && nwmin >= 0 && nwmin < n)
                         {
                             pg.W[nwmin].visible = true;
                         }
                     }
-                    else if (nw == 2)
+                    else if (nw == 2 && int.TryParse(waves[0].Trim(), out nwmin)
+                        && int.TryParse(waves[1].Trim(), out nwmax))
                     {
-                        nwmin = int.Parse(waves[0].Trim());
-                        nwmax = int.Parse(waves[1].Trim());
                         // Indices outside 0..nwaves-1 are dropped, and a reversed range such as
                         // "5-3" shows nothing.
-                        for (i = nwmin; i <= nwmax; i++)
+                        for (i = nwmin; i <= nwmax && i < n; i++)
                         {
                             if (i >= 0 && i < n) pg.W[i].visible = true;
                         }

@@ -70,19 +70,17 @@ public int MakeWaves()
 			{
 				return -1;
 			}
-			int num;
-		 int num2 = nwaves;
-			W= new Wave[num2];
-			num = 0;
-			if (0 < num2)
+			W = new Wave[nwaves];
+			int i = 0;
+			if (0 < nwaves)
 			{
 do
 				{
-W[num]=new Wave();
-W[num].A = new double[npts];
-W[num].visible = true;
-					num = num + 1;
-				}while (num < nwaves);
+					W[i] = new Wave();
+					W[i].A = new double[npts];
+					W[i].visible = true;
+					i++;
+				}while (i < nwaves);
 			}
 			XPStart = 0;
 			Points = npts;
@@ -90,59 +88,56 @@ W[num].visible = true;
 		}
 public void FindMinMax()
 		{
-			double num;
-		 int num2 = 0;
+			int n = 0;
 			if(0 < nwaves)
 			{
 do{
-double num5;
-				 double[] a = W[num2].A;
+				double[] a = W[n].A;
 				// Reads a[0] without a check, so npts must be at least 1.
-				num = a[0];
-				double num3 = num;
-int num4=1;
-int num6 = npts;
-				if(1<num6)
+				double max = a[0];
+				double min = max;
+				int i = 1;
+				if(1<npts)
 				{
 					do
 					{
-						num5 = (double)a[num4];
+						double value = a[i];
 						// Because of the else, a sample that raises the maximum is never compared
 						// with the minimum. Data that only rises leaves aMin at a[0].
-						if(num5 > num)
+						if(value > max)
 						{
-							num = num5;
+							max = value;
 						}
-						else if(num5 < num3)
+						else if(value < min)
 						{
-							num3 = num5;
+							min = value;
 						}
-						num4 = num4 + 1;
+						i++;
 					}
-					while(num4 < num6);
+					while(i < npts);
 				}
-              W[num2].aMax = num;
-				W[num2].aMin = num3;
+				W[n].aMax = max;
+				W[n].aMin = min;
 				// Overall totals are seeded from index 1, not 0. Wave 0's range then only widens
 				// them against values carried over from before.
-				if(num2 ==1)
+				if(n ==1)
 				{
-					TheYMax = num;
-					TheYMin = num3;
+					TheYMax = max;
+					TheYMin = min;
 				}
 				else
 				{
-					if(TheYMax<num)
+					if(TheYMax<max)
 					{
-						TheYMax = num;
+						TheYMax = max;
 					}
-					if(TheYMin>num3)
+					if(TheYMin>min)
 					{
-						TheYMin = num3;
+						TheYMin = min;
 					}
 				}
-				num2 = num2 + 1;
-} while                (num2 < nwaves);
+				n++;
+} while (n < nwaves);
 			}
 			YMax = TheYMax;
 			YMin = TheYMin;
@@ -155,27 +150,18 @@ public void FullGraph()
 		{
 			XPStart = 0;
 			XPEnd = npts - 1;
-			double num;
-		 int num2;
-			int num3 = XAxisNo;
-			Wave[] w = W;
-			double aMin = w[num3].aMin;
-			XMin = aMin;
-			aMin = w[num3].aMax;
-			XMax = aMin;
-			num = (double)aMin;
-			findXRange(XMin, num);
+			XMin = W[XAxisNo].aMin;
+			XMax = W[XAxisNo].aMax;
+			findXRange(XMin, XMax);
 			XOrigin = XMin;
-			num2 = Points;
-			if(num2 > 0)
+			if(Points > 0)
 			{
-				num = (double)((XMax - XOrigin) / (double)num2);
+				XDelta = (XMax - XOrigin) / Points;
 			}
 			else
 			{
-				num = (double)0;
+				XDelta = 0;
 			}
-			XDelta = num;
 			YMax = TheYMax;
 			YMin = TheYMin;
 		}
@@ -185,55 +171,49 @@ public void FullGraph()
 /// </summary>
 public void findXRange(double lower, double upper)
 		{
-			int num = 0;
-			double num2;
-		 int num3 = 0;
-			int num4;
-		 int num8;
+			int first = 0;
+			int last = 0;
+			bool found = false;
 			double[] a = W[XAxisNo].A;
-			int num9 = 0;
-			num4 = XPStart;
-			num8 = XPEnd;
-			if(num4 <= num8)
+			int i = XPStart;
+			if(i <= XPEnd)
 			{
-				int num10 = num8;
 				do
 				{
-					num2 =a[num4];
-					if(num2 >= lower && num2 <= upper)
+					if(a[i] >= lower && a[i] <= upper)
 					{
-						if(num9 == 0)
+						if(!found)
 						{
-							num3 = num4;
-							num = num4;
-							num9 = 1;
+							first = i;
+							last = i;
+							found = true;
 						}
 						else
 						{
-							num = num4;
+							last = i;
 						}
 					}
-					num4 = num4 + 1;
+					i++;
 				}
-				while(num4 <= num10);
-				if(num9 != 0)
+				while(i <= XPEnd);
+				if(found)
 				{
 					// When only one sample matches, the window grows by one on each side where
 					// possible, so it keeps at least two points.
-					if(num3 == num)
+					if(first == last)
 					{
-						if(num3 > 0)
+						if(first > 0)
 						{
-							num3 = num3 - 1;
+							first--;
 						}
-						if(num < npts - 1)
+						if(last < npts - 1)
 						{
-							num = num + 1;
+							last++;
 						}
 					}
-					XPStart = num3;
-					XPEnd = num;
-					Points = num - num3 + 1;
+					XPStart = first;
+					XPEnd = last;
+					Points = last - first + 1;
 				}
 			}
 		}

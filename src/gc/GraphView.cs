@@ -436,8 +436,7 @@ namespace gc
 
         public void ChangeColorMode()
         {
-            bool c = (m_bMultiColor == false ? true : false);
-            m_bMultiColor = c;
+            m_bMultiColor = !m_bMultiColor;
         }
 
         protected override void Dispose(bool disposing)

@@ -151,9 +151,8 @@ namespace gc
         /// </summary>
         private void checkBoxDefault_CheckedChanged(object sender, EventArgs e)
         {
-            bool bChecked = true;
             int nDefault = 0;
-            if (this.checkBoxDefault.Checked == bChecked)
+            if (this.checkBoxDefault.Checked)
             {
                 this.textBox1.Text = "";
                 decimal d = (decimal)nDefault;

@@ -205,7 +205,7 @@ namespace gc
                         // "5-3" shows nothing.
                         for (i = nwmin; i <= nwmax && i < n; i++)
                         {
-                            if (i >= 0 && i < n) pg.W[i].visible = true;
+                            if (i >= 0) pg.W[i].visible = true;
                         }
                     }
                 }
